@@ -49,7 +49,7 @@ namespace Renrivan
         /// </summary>
         /// <param name="row">0-based row number.</param>
         /// <returns>The cell object at the [column][row] position.</returns>
-        public CCell this[int row] { get { return dt[index, row]; } }
+        public CCell this[int row] { get { return dt[row, index]; } }
     }
     #endregion
 

@@ -42,9 +42,9 @@ namespace Renrivan {
             if(hasFile && frame.GetFileName().EndsWith(@"\Exception.cs")) continue; // remove this extension class from the trace
 
             var met = frame.GetMethod();
-            // Type and method names are joined with no separator, so output reads like
-            // "Renrivan.SQLLaunchQuery(2 params)".
-            if(hasFile) b.AppendFormat("├ {0}{1}({2} params)\r\n├ file \"{3}\", line {4}, col {5}\r\n",
+            // Type and method names are joined with a dot, so output reads like
+            // "Renrivan.SQL.LaunchQuery(2 params)".
+            if(hasFile) b.AppendFormat("├ {0}.{1}({2} params)\r\n├ file \"{3}\", line {4}, col {5}\r\n",
                met.DeclaringType.FullName,
                met.Name,
                met.GetParameters().Length,
@@ -52,7 +52,7 @@ namespace Renrivan {
                frame.GetFileLineNumber(),
                frame.GetFileColumnNumber()
             );
-            else b.AppendFormat("├ {0}{1}({2} params)\r\n",
+            else b.AppendFormat("├ {0}.{1}({2} params)\r\n",
                met.DeclaringType.FullName,
                met.Name,
                met.GetParameters().Length

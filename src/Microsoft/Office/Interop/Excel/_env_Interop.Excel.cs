@@ -37,6 +37,31 @@ namespace Microsoft.Office.Interop.Excel
         Sheets Sheets { [DispId(485)] [return: MarshalAs(UnmanagedType.Interface)] get; }
         Sheets Worksheets { [DispId(494)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
+    [Guid("000208DA-0000-0000-C000-000000000046"), TypeIdentifier, ComImport]
+    public interface Workbook : _Workbook
+    {
+    }
+    [Guid("000208D5-0000-0000-C000-000000000046"), TypeIdentifier, ComImport]
+    public interface _Application
+    {
+        Workbooks Workbooks { [DispId(572)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        bool Visible { [DispId(558)] get; [DispId(558)] [param: In] set; }
+        [DispId(302)]
+        void Quit();
+    }
+    [Guid("000208D5-0000-0000-C000-000000000046"), TypeIdentifier, ComImport]
+    public interface Application : _Application
+    {
+    }
+    [Guid("000208D8-0000-0000-C000-000000000046"), TypeIdentifier, ComImport]
+    public interface _Worksheet
+    {
+        Range Cells { [DispId(238)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+    }
+    [Guid("000208D8-0000-0000-C000-000000000046"), TypeIdentifier, ComImport]
+    public interface Worksheet : _Worksheet
+    {
+    }
     [Guid("000208DB-0000-0000-C000-000000000046"), TypeIdentifier, ComImport]
     public interface Workbooks : IEnumerable
     {
