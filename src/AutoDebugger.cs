@@ -68,6 +68,7 @@ namespace Renrivan {
       sett.Reserve = reserve;
       sett.OverwriteAt = overwriteAt;
       sett.SilentReboot = true;
+      sett.WasSetup = true;
       sett.Save();
       return me = new AutoDebugger(developer, logMinLevel, reserve, overwriteAt);
     }
@@ -290,13 +291,18 @@ namespace Renrivan {
           try {
             // Reads the ClickOnce version only for network-deployed apps. Any failure leaves "Not
             // Readable".
-            if (ApplicationDeployment.IsNetworkDeployed) me.version = ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString(4);
-            else me.version = $"Not Deployed";
+            ReadVersion();
           } catch {
           }
           me.UpdateDevCommands();
           me.StartSession();
         };
+      }
+
+      // Kept apart so that a runtime without ApplicationDeployment fails inside the try above.
+      private static void ReadVersion() {
+        if (ApplicationDeployment.IsNetworkDeployed) me.version = ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString(4);
+        else me.version = $"Not Deployed";
       }
     }
     #endregion
