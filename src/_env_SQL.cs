@@ -132,6 +132,7 @@ namespace Renrivan {
                // Remembers whether multiQuery was already off, so Dispose restores only what this
                // claim changed.
                resetMultiQuery = !sql.multiQuery;
+               sql.multiQuery = true;
             }
          }
 
