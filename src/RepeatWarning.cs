@@ -20,7 +20,7 @@ namespace Renrivan {
     }
 
     private void btnYes_Click(object sender, System.EventArgs e) {
-      // A ticked box turns Yes into Cancel, the same result No gives through its DialogResult.
+      // A ticked box turns Yes into Cancel, which turns the warning off; No gives No.
       DialogResult = (cbDisableWarning.Checked ? DialogResult.Cancel : DialogResult.Yes);
       Close();
     }
@@ -63,7 +63,7 @@ namespace Renrivan {
       // 
       // btnNo
       // 
-      this.btnNo.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+      this.btnNo.DialogResult = System.Windows.Forms.DialogResult.No;
       this.btnNo.Location = new System.Drawing.Point(179, 77);
       this.btnNo.Name = "btnNo";
       this.btnNo.Size = new System.Drawing.Size(75, 23);
