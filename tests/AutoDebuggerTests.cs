@@ -14,6 +14,7 @@ namespace Renrivan.Tests {
     [Fact]
     public void SetupSavesItsSettingsForSetupWithoutParameters() {
       AutoDebugger.me = null;
+      Settings.Default.WasSetup = false;
       AutoDebugger first = AutoDebugger.Setup("Dev1", Priority.CodeWarningsAndErrors, 5, 3);
       Assert.Same(first, AutoDebugger.Setup("Other", Priority.All, 1, 1));
       Assert.True(Settings.Default.SilentReboot);
@@ -117,7 +118,7 @@ namespace Renrivan.Tests {
       Settings.Default.SendEmail = -2;
       Settings.Default.EnableRemoteAccess = -2;
       new AutoDebugger.AutoDebuggerCheck();
-      Ui.Run(3000);
+      Ui.Run(() => ad.sessionID != null);
       Assert.Equal("Not Readable", ad.version);
       Assert.Equal(1, Settings.Default.SendEmail);
       Assert.Equal(-1, Settings.Default.EnableRemoteAccess);

@@ -24,10 +24,10 @@ namespace Renrivan.Tests {
       return t;
     }
 
-    /// <summary>Runs this thread's message loop for a while.</summary>
-    internal static void Run(int milliseconds) {
+    /// <summary>Runs this thread's message loop until done, for ten seconds at most.</summary>
+    internal static void Run(Func<bool> done) {
       var watch = System.Diagnostics.Stopwatch.StartNew();
-      while (watch.ElapsedMilliseconds < milliseconds) {
+      while (!done() && watch.ElapsedMilliseconds < 10000) {
         Application.DoEvents();
         System.Threading.Thread.Sleep(20);
       }
