@@ -299,7 +299,9 @@ namespace Renrivan {
         };
       }
 
-      // Kept apart so that a runtime without ApplicationDeployment fails inside the try above.
+      // Kept apart, and not inlined, so that a runtime without ApplicationDeployment fails inside
+      // the try above.
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       private static void ReadVersion() {
         if (ApplicationDeployment.IsNetworkDeployed) me.version = ApplicationDeployment.CurrentDeployment.CurrentVersion.ToString(4);
         else me.version = $"Not Deployed";
