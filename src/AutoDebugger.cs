@@ -134,15 +134,16 @@ namespace Renrivan {
       if (writeTo != null) writeTo.ReportProgress(0, "Writing header...");
       SB.Append(HR);
       SB.AppendFormat("Debugging data for application \"{0}\":\n", appName);
-      SB.AppendFormat($"{nameof(AutoDebugger)} priority {{0}}. Overwrite set to {{1}}. Number of logged events: {{2}}.\n", downTo.ToString(), overwriteAt?.ToString() ?? "infinite", log.Count);
+      SB.AppendFormat($"{nameof(AutoDebugger)} priority {{0}}. Overwrite set to {{1}}. Number of logged events: {{2}}.\n", downTo.ToString(), overwriteAt == 0 ? "infinite" : overwriteAt.ToString(), log.Count);
       SB.AppendFormat("Saving log due to {0}.\n", unhandledExcOccured ? "AD encountering an Error event" : Settings.Default.StoreNonErrors ? "AD's Store Non Errors setting" : "a manual request");
       SB.Append(HR);
 
-      msg = $"Writing event {{0}}/{log.Count + 1}...";
+      msg = $"Writing event {{0}}/{log.Count}...";
       // iC holds the starting count because each Dequeue shrinks log.Count.
       for (int i = 0, j = 1, iC = log.Count; i < iC; i++, j++) {
         if (writeTo != null) writeTo.ReportProgress(0, string.Format(msg, j));
-        Event a = log.Dequeue();
+        Event a;
+        lock (log) a = log.Dequeue();
         SB.AppendFormat("{0} | {1} | {2} | {3} | {4}\n", a.myPriority.ToString(), a.globalIndex, a.time.ToString("hh:mm:ss tt"), a.exc != null ? (object) ExcepOver.FullDetails(a.exc) : (object) a.Message, a.myPriority == Priority.CodeWarningsAndErrors ? a.callStack.ToString().Replace("\r\n", "\t") : "");
       }
       if (writeTo != null) writeTo.ReportProgress(0, "Writing log to application data...");
@@ -152,13 +153,15 @@ namespace Renrivan {
 
     internal static void Register(Event p) {
       // The index is assigned before filtering, so gaps in the written indices count the dropped
-      // events.
-      p.globalIndex = me.curIndex++;
-      if (me.downTo < p.myPriority) return;
-      me.log.Enqueue(p);
-      // overwriteAt 0 means unlimited. With overwriteAt 100, the 101st kept event pushes out the
-      // oldest.
-      if (me.overwriteAt > 0 && me.log.Count > me.overwriteAt) me.log.Dequeue();
+      // events. The queue is locked since events come from any thread.
+      lock (me.log) {
+        p.globalIndex = me.curIndex++;
+        if (me.downTo < p.myPriority) return;
+        me.log.Enqueue(p);
+        // overwriteAt 0 means unlimited. With overwriteAt 100, the 101st kept event pushes out the
+        // oldest.
+        if (me.overwriteAt > 0 && me.log.Count > me.overwriteAt) me.log.Dequeue();
+      }
 
       switch (ItCrashed.CreateOptional(Settings.Default.DebuggerBreak)) {
       case ItCrashed.Optional.OnRequest:

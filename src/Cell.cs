@@ -182,9 +182,8 @@ namespace Renrivan
         public override bool Equals(object obj)
         {
             // Compares the stored value with obj. Another CCell passed in compares unequal unless
-            // data's own Equals says otherwise. A null cell (from DBNull) throws
-            // NullReferenceException.
-            return data.Equals(obj);
+            // data's own Equals says otherwise. A null cell (from DBNull) equals only null.
+            return Equals(data, obj);
         }
 
         /// <summary>
@@ -193,8 +192,8 @@ namespace Renrivan
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // Uses the value's hash so it matches Equals. A null cell throws.
-            return data.GetHashCode();
+            // Uses the value's hash so it matches Equals. A null cell hashes to 0.
+            return data == null ? 0 : data.GetHashCode();
         }
         
         /// <summary>
@@ -835,9 +834,8 @@ namespace Renrivan
         /// <returns></returns>
         public override string ToString()
         {
-            // Throws NullReferenceException for a null (DBNull) cell, instead of returning an
-            // empty string.
-            return data.ToString();
+            // A null (DBNull) cell gives an empty string.
+            return data == null ? "" : data.ToString();
         }
         #endregion
 		
@@ -847,8 +845,7 @@ namespace Renrivan
         /// </summary>
         internal CCell(CDataColumn i, object o)
         {
-            // DBNull is stored as null, so nullable casts give no value, and Equals, GetHashCode
-            // and ToString throw on such cells.
+            // DBNull is stored as null, so nullable casts give no value.
             this.data = (o is System.DBNull) ? null : o;
             // The column info is shared by every cell of that column; it is not copied.
             this.i = i;

@@ -136,11 +136,10 @@ namespace Renrivan
             Worksheet = null;
             Workbook = null;
 
-            // openDialog is static, so building an instance without browse support clears the
-            // dialog for every other instance that shares it.
+            // openDialog is static and shared with the instances that set up browse buttons, so an
+            // instance without browse support leaves it in place.
             if (!useBrowseFunctionality)
             {
-                openDialog = null;
                 data = null;
             }
             else
@@ -183,8 +182,10 @@ namespace Renrivan
         ~Excel()
         {
             // The finalizer runs on the GC thread after the object can no longer be reached, and
-            // from there it closes and saves the workbook and quits Excel.
-            Dispose();
+            // from there it closes and saves the workbook and quits Excel. A failure there is
+            // swallowed, since an exception thrown from a finalizer ends the process.
+            try { Dispose(); }
+            catch { }
         }
 
         /// <summary>
@@ -211,16 +212,18 @@ namespace Renrivan
         /// </summary>
         public void Dispose()
         {
-            //close the workbook, if it exists
-            Close();
-            
-            //remove object references for garbage collection
-            if (App != null)
+            //close the workbook, if it exists; Excel is quit even when that fails
+            try { Close(); }
+            finally
             {
-                // App is set to null only after Quit succeeds, so a failed Quit is swallowed and a
-                // later Dispose tries again.
-                try { App.Quit(); App = null; }
-                catch { }
+                //remove object references for garbage collection
+                if (App != null)
+                {
+                    // App is set to null only after Quit succeeds, so a failed Quit is swallowed and a
+                    // later Dispose tries again.
+                    try { App.Quit(); App = null; }
+                    catch { }
+                }
             }
         }
         #endregion
@@ -299,16 +302,17 @@ namespace Renrivan
                 // it is shown.
                 repeatWarning = new RepeatWarning(setTo, Cell(input, 1, 1));
                 DialogResult res = repeatWarning.ShowDialog();
-                // Cancel turns the check off for the rest of the process, because the flag is
-                // static and is never reset.
-                if (res == DialogResult.Cancel)
-                    excelChangedItWarningDisabled = true;
-                else if (res == DialogResult.No)
-                    throw new Exception("Error setting cell to [" + setTo + "].\nExcel changed it.");
-                // After a No answer the exception is thrown first, so these lines are skipped and
-                // the dialog is not disposed.
+                // The dialog is disposed before the answer is acted on, so a No that throws
+                // leaves none behind.
                 repeatWarning.Dispose();
                 repeatWarning = null;
+                // Ignore (Yes with the box ticked) turns the check off for the rest of the
+                // process, because the flag is static and is never reset. No, or closing the
+                // dialog (Cancel), stops.
+                if (res == DialogResult.Ignore)
+                    excelChangedItWarningDisabled = true;
+                else if (res == DialogResult.No || res == DialogResult.Cancel)
+                    throw new Exception("Error setting cell to [" + setTo + "].\nExcel changed it.");
                 
                 //do nothing for res == Retry.
             }

@@ -26,9 +26,8 @@ namespace Renrivan {
       public static string FullDetails(this Exception exc) {
          string msg = exc.MessageAndName();
          if(exc.InnerException != null) msg += "\r\n caused by " + exc.InnerException.MessageAndName();
-         // Skips one frame so this method is left out; the trace is of the caller at this point,
-         // not the exception's own throw site.
-         msg += "\r\nStack trace:\r\n" + new StackTrace(1, true).CleanStackTrace();
+         // The trace is the exception's own, from its throw site, not of the caller at this point.
+         msg += "\r\nStack trace:\r\n" + new StackTrace(exc, true).CleanStackTrace();
          return msg;
       }
 

@@ -20,8 +20,9 @@ namespace Renrivan {
     }
 
     private void btnYes_Click(object sender, System.EventArgs e) {
-      // A ticked box turns Yes into Cancel, which turns the warning off; No gives No.
-      DialogResult = (cbDisableWarning.Checked ? DialogResult.Cancel : DialogResult.Yes);
+      // A ticked box turns Yes into Ignore, which turns the warning off; No gives No, and closing
+      // the dialog gives Cancel.
+      DialogResult = (cbDisableWarning.Checked ? DialogResult.Ignore : DialogResult.Yes);
       Close();
     }
 

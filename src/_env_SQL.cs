@@ -125,10 +125,12 @@ namespace Renrivan {
             // Only the first ConOpen on an SQL instance claims it; a nested one leaves
             // resetClaimOnClose false and its Dispose does nothing.
             if(!sql.conOpenActive) {
+               // Opens only if closed, as queries do, so a connection that multiQuery left open is
+               // claimed as it is; a failed Open leaves no claim behind.
+               if(sql.con.State == ConnectionState.Closed) sql.con.Open();
                sql.conOpenActive = true;
                this.resetClaimOnClose = true;
 
-               sql.con.Open();
                // Remembers whether multiQuery was already off, so Dispose restores only what this
                // claim changed.
                resetMultiQuery = !sql.multiQuery;
@@ -138,12 +140,11 @@ namespace Renrivan {
 
          public void Dispose() {
             if(!resetClaimOnClose) return; // shouldn't happen, but no point in resetting sql to its current states
+            // The deadline is set once, so retries stop 5 seconds after the first attempt.
+            DateTime exptime = DateTime.Now.AddSeconds(5);
             while(sql.con.State != ConnectionState.Closed) {
-               // The deadline is reset on every loop pass and compared by time of day only, which
-               // affects how long retries last.
-               DateTime exptime = DateTime.Now.AddSeconds(5);
                try { sql.con.Close(); } catch(Exception exc) {
-                  if(exptime.TimeOfDay < DateTime.Now.TimeOfDay) {
+                  if(exptime < DateTime.Now) {
                      MsgBox.Error("SQL.ConOpen dispose error - could not close connection after 5 seconds.\n" + exc.Message);
 
                      break;

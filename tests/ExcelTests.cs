@@ -54,6 +54,8 @@ namespace Renrivan.Tests {
 
       Ui.Answer("No");
       Assert.Equal("Error setting cell to [2,000].\nExcel changed it.", Assert.Throws<Exception>(() => Set(sheet, 1, 1, "2,000")).Message);
+      Ui.Answer(null);
+      Assert.Throws<Exception>(() => Set(sheet, 1, 1, "2,000"));
 
       bool noEnabled = true;
       Ui.Answer("Yes", f => {

@@ -54,6 +54,12 @@ namespace Renrivan.Tests {
       }
       Assert.Equal(ConnectionState.Closed, sql.con.State);
       Assert.False(sql.multiQuery);
+
+      sql.multiQuery = true;
+      Count(sql);
+      using (new SQL.ConOpen(ref sql)) Assert.Equal(2, Count(sql));
+      Assert.Equal(ConnectionState.Closed, sql.con.State);
+      Assert.True(sql.multiQuery);
     }
 
     [Fact]

@@ -28,6 +28,8 @@ namespace Renrivan.Tests {
       Assert.Equal("two", (string) name[1]);
       Assert.Equal(3, (int) ((CDataColumn) d.Id)[2]);
       Assert.Null((string) t[2, "Name"]);
+      Assert.Equal("", t[2, "Name"].ToString());
+      Assert.True(t[2, "Name"].Equals(null));
       Assert.Same(t.DataTable, t.DataTable);
     }
 

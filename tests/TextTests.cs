@@ -1,18 +1,22 @@
 using System;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 namespace Renrivan.Tests {
   public class TextTests {
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    static void Fail() { throw new InvalidOperationException("outer", new ArgumentException("inner")); }
+
     [Fact]
-    public void ExceptionTextNamesTheChainTypeAndCaller() {
-      var e = new InvalidOperationException("outer", new ArgumentException("inner"));
+    public void ExceptionTextNamesTheChainTypeAndThrowSite() {
+      Exception e = Assert.Throws<InvalidOperationException>(() => Fail());
       Assert.Equal("outer\r\ninner", e.FullMessage());
       Assert.Equal("outer(type InvalidOperationException)", e.MessageAndName());
       string details = e.FullDetails();
       Assert.StartsWith("outer(type InvalidOperationException)\r\n caused by inner(type ArgumentException)\r\nStack trace:\r\n", details);
-      Assert.Contains("├ Renrivan.Tests.TextTests.ExceptionTextNamesTheChainTypeAndCaller(0 params)", details);
-      Assert.StartsWith("├ Renrivan.Tests.TextTests.ExceptionTextNamesTheChainTypeAndCaller(0 params)", new StackTrace().CleanStackTrace());
+      Assert.StartsWith("├ Renrivan.Tests.TextTests.Fail(0 params)", details.Substring(details.IndexOf("├")));
+      Assert.StartsWith("├ Renrivan.Tests.TextTests.ExceptionTextNamesTheChainTypeAndThrowSite(0 params)", new StackTrace().CleanStackTrace());
     }
 
     [Fact]

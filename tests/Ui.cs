@@ -8,7 +8,8 @@ using Xunit;
 namespace Renrivan.Tests {
   /// <summary>
   /// Answers the modal form that the next call opens: a timer on this thread's message loop finds
-  /// it, hands it to look, and clicks the button with the given text.
+  /// it, hands it to look, and clicks the button with the given text; with null it closes the form
+  /// as its close box does, with Cancel.
   /// </summary>
   static class Ui {
     internal static Timer Answer(string button, Action<Form> look = null) {
@@ -18,7 +19,8 @@ namespace Renrivan.Tests {
         if (f == null) return;
         t.Stop();
         look?.Invoke(f);
-        Find<Button>(f, button).PerformClick();
+        if (button == null) f.DialogResult = DialogResult.Cancel;
+        else Find<Button>(f, button).PerformClick();
       };
       t.Start();
       return t;
