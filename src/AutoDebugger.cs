@@ -84,8 +84,7 @@ namespace Renrivan {
       AppDomain.CurrentDomain.UnhandledException += UnhandledExc;
       // Subscribes to first-chance exceptions only when they would be kept, since every thrown
       // exception raises this event.
-      bool paidToCare = downTo >= Priority.FirstChanceExc;
-      if (paidToCare) AppDomain.CurrentDomain.FirstChanceException += FirstChanceExc;
+      if (downTo >= Priority.FirstChanceExc) AppDomain.CurrentDomain.FirstChanceException += FirstChanceExc;
       // reserve is only the initial capacity, and the queue can grow past it.
       log = new Queue<Event>((int) reserve);
       new Event($"Bootup of {nameof(AutoDebugger)}. Priority {downTo.ToString()}, {reserve} events reserved in queue. Overwrite set to {(overwriteAt == 0 ? "infinite" : overwriteAt.ToString())}.", Priority.BootExit);
@@ -144,7 +143,7 @@ namespace Renrivan {
         if (writeTo != null) writeTo.ReportProgress(0, string.Format(msg, j));
         Event a;
         lock (log) a = log.Dequeue();
-        SB.AppendFormat("{0} | {1} | {2} | {3} | {4}\n", a.myPriority.ToString(), a.globalIndex, a.time.ToString("hh:mm:ss tt"), a.exc != null ? (object) ExcepOver.FullDetails(a.exc) : (object) a.Message, a.myPriority == Priority.CodeWarningsAndErrors ? a.callStack.ToString().Replace("\r\n", "\t") : "");
+        SB.AppendFormat("{0} | {1} | {2} | {3} | {4}\n", a.myPriority.ToString(), a.globalIndex, a.time.ToString("hh:mm:ss tt"), a.exc != null ? ExcepOver.FullDetails(a.exc) : a.Message, a.myPriority == Priority.CodeWarningsAndErrors ? a.callStack.ToString().Replace("\r\n", "\t") : "");
       }
       if (writeTo != null) writeTo.ReportProgress(0, "Writing log to application data...");
       File.WriteAllText(path, SB.ToString(), Encoding.UTF8);
@@ -205,8 +204,8 @@ namespace Renrivan {
       };
       // The crash dialog is shown from a background worker thread, not from the caller's thread.
       itCrashed.DoWork += (object a, DoWorkEventArgs b) => {
-        ItCrashed itCrashed = new ItCrashed(p.exc);
-        itCrashed.ShowDialog();
+        ItCrashed crashDialog = new ItCrashed(p.exc);
+        crashDialog.ShowDialog();
       };
       itCrashed.RunWorkerAsync();
     }
@@ -274,7 +273,7 @@ namespace Renrivan {
     /// <summary>
     /// The static initializer starts the check without any call from the application.
     /// </summary>
-    internal static AutoDebuggerCheck meh = new AutoDebuggerCheck();
+    internal static AutoDebuggerCheck check = new AutoDebuggerCheck();
     internal class AutoDebuggerCheck {
       internal AutoDebuggerCheck() {
         // A Windows Forms timer ticks on the message loop, so the check runs two seconds after a

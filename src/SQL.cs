@@ -26,7 +26,7 @@ namespace Renrivan {
          this.con = new SqlConnection();
          // Only this parameterless constructor sets up the shared debugger check, and only once
          // per process.
-         if(Renrivan.AutoDebugger.meh == null) Renrivan.AutoDebugger.meh = new Renrivan.AutoDebugger.AutoDebuggerCheck();
+         if(Renrivan.AutoDebugger.check == null) Renrivan.AutoDebugger.check = new Renrivan.AutoDebugger.AutoDebuggerCheck();
          this.conOpenActive = false;
          this.multiQuery = false;
          this.safetyPause = true;
