@@ -143,7 +143,7 @@ namespace Renrivan {
         if (writeTo != null) writeTo.ReportProgress(0, string.Format(msg, j));
         Event a;
         lock (log) a = log.Dequeue();
-        SB.AppendFormat("{0} | {1} | {2} | {3} | {4}\n", a.myPriority.ToString(), a.globalIndex, a.time.ToString("hh:mm:ss tt"), a.exc != null ? ExcepOver.FullDetails(a.exc) : a.Message, a.myPriority == Priority.CodeWarningsAndErrors ? a.callStack.ToString().Replace("\r\n", "\t") : "");
+        SB.AppendFormat("{0} | {1} | {2} | {3} | {4}\n", a.myPriority.ToString(), a.globalIndex, a.time.ToString("hh:mm:ss tt"), a.Message, a.myPriority == Priority.CodeWarningsAndErrors ? a.callStack.ToString().Replace("\r\n", "\t") : "");
       }
       if (writeTo != null) writeTo.ReportProgress(0, "Writing log to application data...");
       File.WriteAllText(path, SB.ToString(), Encoding.UTF8);
